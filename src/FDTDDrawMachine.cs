@@ -361,9 +361,7 @@ namespace EldaVan {
                     byte ni;
                     byte nii;
                     byte niii;
-                    // hu is passed as hue, brightness as the s argument and saturation as the v
-                    // argument.
-                    SetHSV(hu, brightness, saturation, out ni, out nii, out niii);
+                    SetHSV(hu, saturation, brightness, out ni, out nii, out niii);
 
                     // Set destination
                     dest[x, y, 0] = niii;

@@ -82,7 +82,7 @@ namespace EldaVan
             _materialModel.LoadAndProcess(_lastFileName);
 
             // can be configurable, but default is .Z:
-            trackBarSlice.Maximum = Extent.Z;
+            trackBarSlice.Maximum = Extent.Z - 1;
         }
 
         private void ButtonQuitClick(object sender, EventArgs e)
@@ -180,10 +180,11 @@ namespace EldaVan
             // no redraw while the draw machines are still being built. It also sets the slice
             // track bar maximum.
             SliceDimensionChanged(this, null);
-            _displaySettings.Changed += FDTDRedraw;
 
             trackBarWeight.Value = (int) _displaySettings.WeightPressureInDecibels;
             _drawMachine = new FDTDDrawMachine(_simulationSpace, _displaySettings, _gpu);
+            // After the draw machine's own handler, so a redraw uses the new image size.
+            _displaySettings.Changed += FDTDRedraw;
 
             // The second view is fixed on the middle X slice for pictureBox2. Its settings have no
             // Changed handler, so it repaints only through FDTDRedraw.
@@ -302,7 +303,7 @@ namespace EldaVan
             var source = _simulationSpace.GetSource(0);
             // The track bar range is 0 to 120.
             float sourceDB = trackBarSource_dB.Value;
-            source.Mutate(-1, -1, -1, float.NaN, sourceDB);
+            source.Mutate(-1, -1, -1, float.NaN, Toolbox.dBrefSPL0ToPressure(sourceDB));
             _simulationSpace.TheSources = new[] {source};
         }
 
@@ -365,6 +366,19 @@ namespace EldaVan
 
         private void ButtonReadMicsClick(object sender, EventArgs e)
         {
+            if (_simulationSpace == null)
+            {
+                return;
+            }
+            var kindE = _simulationSpace.KindE;
+            var pressures = new float[kindE.X, kindE.Y, kindE.Z];
+            _gpu.CopyFromDevice(_simulationSpace.TheSoundField.DevP, pressures);
+            foreach (var microphone in _microphones)
+            {
+                var mic = microphone.InnerMicrophoneStruct;
+                textBox1.Text += string.Format("Mic ({0}, {1}, {2}): {3} Pa", mic.X, mic.Y, mic.Z,
+                    pressures[mic.X, mic.Y, mic.Z]) + Environment.NewLine;
+            }
         }
 
         private void ButtonCreateExtentClick(object sender, EventArgs e)
@@ -394,7 +408,7 @@ namespace EldaVan
             else
             {
                 labelSetOK.Text = "Could not interpret. Try again";
-                _simulationSpaceLargestDimension = 0;
+                _simulationSpaceLargestDimension = float.NaN;
             }
         }
 

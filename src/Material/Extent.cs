@@ -4,7 +4,6 @@ using System;
 using Cudafy;
 using GASS.CUDA;
 using GASS.Types;
-using EldaVan.Exceptions;
 
 #endregion
 

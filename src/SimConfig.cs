@@ -1,0 +1,10 @@
+namespace EldaVan
+{
+    /// <summary>
+    /// Simulation options.
+    /// </summary>
+    class SimConfig
+    {
+        internal bool DoMur;
+    }
+}
