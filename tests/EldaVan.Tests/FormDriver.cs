@@ -53,12 +53,26 @@ namespace EldaVan.Tests
         }
 
         /// <summary>
-        /// Creates a cubic open space of the given side, sets the largest dimension and prepares.
+        /// Creates a cubic open space of the given side, sets 8 m and prepares.
         /// </summary>
-        public static void PrepareCube(this Form1 form, int side, string metres = "8")
+        public static void PrepareCube(this Form1 form, int side)
         {
             form.Get<NumericUpDown>("numericUpDownExtentSides").Value = side;
             form.Press("buttonCreateExtent");
+            form.Prepare("8");
+        }
+
+        /// <summary>
+        /// Loads the example room, 12 x 8 x 6 cells with a wall at x = 8, sets 6 m and prepares.
+        /// </summary>
+        public static void PrepareRoom(this Form1 form)
+        {
+            form.ChooseFile("OpenFileDialogFileOk", Example("room.xml"));
+            form.Prepare("6");
+        }
+
+        private static void Prepare(this Form1 form, string metres)
+        {
             form.Get<TextBox>("textBoxLargestDim").Text = metres;
             form.Press("buttonSetLargestDim");
             form.Press("buttonPrepare");

@@ -110,10 +110,7 @@ namespace EldaVan.Tests
         {
             using (var form = FormDriver.Open())
             {
-                form.ChooseFile("OpenFileDialogFileOk", FormDriver.Example("room.xml"));
-                form.Get<TextBox>("textBoxLargestDim").Text = "6";
-                form.Press("buttonSetLargestDim");
-                form.Press("buttonPrepare");
+                form.PrepareRoom();
                 form.Press("buttonIterate");
 
                 var expected = new object[] {"radioButtonX", 11, "radioButtonY", 7, "radioButtonZ", 5};
@@ -160,10 +157,7 @@ namespace EldaVan.Tests
         {
             using (var form = FormDriver.Open())
             {
-                form.ChooseFile("OpenFileDialogFileOk", FormDriver.Example("room.xml"));
-                form.Get<TextBox>("textBoxLargestDim").Text = "6";
-                form.Press("buttonSetLargestDim");
-                form.Press("buttonPrepare");
+                form.PrepareRoom();
                 form.Press("buttonIterate");
 
                 // The wall is cell 8 of 12 along x.
