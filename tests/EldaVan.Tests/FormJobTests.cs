@@ -243,6 +243,12 @@ namespace EldaVan.Tests
                 // A wildcard is taken literally, and a term with a quote is left out.
                 Assert.Equal(new[] {7}, SearchFor(search, view, "%"));
                 Assert.Equal(new[] {3}, SearchFor(search, view, "curtain o'clock"));
+                // The grid follows the view to no rows and back.
+                Assert.Empty(SearchFor(search, view, "woolx"));
+                Assert.Equal(0, grid.Rows.Count);
+                Assert.Equal(SearchFor(search, view, "wool").Cast<object>(),
+                    grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Number"].Value));
+                form.Refresh();
             }
         }
 
