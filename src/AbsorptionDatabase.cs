@@ -50,10 +50,10 @@ namespace EldaVan
                                 description = match.Groups[2].Value;
                                 readState.Increment();
                             }
-                            else
+                            else if (!Regex.IsMatch(line, @"^\s*$"))
                             {
-                                // Any line that is not a number followed by whitespace, including
-                                // a blank line, sends the reader to wait for the next blank line.
+                                // Any other line that is not blank sends the reader to wait for
+                                // the next blank line. Blank lines between entries are skipped.
                                 readState.Jammed();
                             }
                             break;

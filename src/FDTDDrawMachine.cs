@@ -115,15 +115,16 @@ namespace EldaVan {
             var image = new byte[_imageW, _iHeight, Four];
             _gpu.CopyFromDevice(_devDestinationImage, image);
 
+            if (_bmp != null) _bmp.Dispose();
             _bmp = ComputeBitmap(image, _imageW, _iHeight);
 
             _gpu.Free(_devDestinationImage);
         }
 
         /// <summary>
-        /// Packs the kernel output row by row into the bitmap and swaps channels 0 and 2. With a
-        /// 32bpp format the stride is width*4, so one Marshal.Copy fills all rows. Pixel (2,1) in a
-        /// 10-wide image lands at byte (2+10)*4 = 48.
+        /// Packs the kernel output row by row into the bitmap, whose bytes are blue, green, red, as
+        /// the kernel writes them. With a 32bpp format the stride is width*4, so one Marshal.Copy
+        /// fills all rows. Pixel (2,1) in a 10-wide image lands at byte (2+10)*4 = 48.
         /// </summary>
         static Bitmap ComputeBitmap(byte[,,] fromImage, int width, int height) {
             var totalSize = width * height * Four;
@@ -131,9 +132,9 @@ namespace EldaVan {
             for (var i = 0; i < width; i++) {
                 for (var j = 0; j < height; j++) {
                     var newIndex = i + j * width;
-                    buffer[newIndex * Four] = fromImage[i, j, 2];
+                    buffer[newIndex * Four] = fromImage[i, j, 0];
                     buffer[newIndex * Four + 1] = fromImage[i, j, 1];
-                    buffer[newIndex * Four + 2] = fromImage[i, j, 0];
+                    buffer[newIndex * Four + 2] = fromImage[i, j, 2];
                     buffer[newIndex * Four + 3] = fromImage[i, j, Four - 1];
                 }
             }

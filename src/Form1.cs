@@ -112,12 +112,14 @@ namespace EldaVan
             if (_drawMachine != null)
             {
                 _drawMachine.Launch();
+                if (pictureBox1.Image != null) pictureBox1.Image.Dispose();
                 pictureBox1.Image = new Bitmap(_drawMachine.Bitmap, pictureBox1.Size);
                 pictureBox1.Refresh();
             }
             if (_drawMachineX != null)
             {
                 _drawMachineX.Launch();
+                if (pictureBox2.Image != null) pictureBox2.Image.Dispose();
                 pictureBox2.Image = new Bitmap(_drawMachineX.Bitmap, pictureBox2.Size);
                 pictureBox2.Refresh();
             }

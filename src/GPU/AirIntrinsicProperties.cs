@@ -80,10 +80,10 @@ namespace EldaVan.GPU
         {
             ////// Inspection properties
             Impedance = 413.00632f;
-            SoundPressure = C0*R0;
             R0 = AirIntrinsicProperties.R0;
             RK = AirIntrinsicProperties.Rk;
             C0 = AirIntrinsicProperties.C0;
+            SoundPressure = C0*R0;
 
             DX = dx;
             FS = CalculateTimeSamplingFrequencyWithMargin(DX);

@@ -164,6 +164,8 @@ namespace EldaVan.GPU
 
         private void FreeGPUMemory()
         {
+            // A constructor that threw on an argument leaves no GPU to free on.
+            if (_gpu == null) return;
             object[] devDataArray = new object[] { _devTheSources,  _devTheMicrophoneStructs, _devTheGridSettingsArray };
             foreach (var toBeFreed in devDataArray)
             {

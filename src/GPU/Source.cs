@@ -44,7 +44,7 @@ namespace EldaVan.GPU {
             var newZ = z == -1 ? old.Z : z;
             var newFrequency = float.IsNaN(frequency) ? old.Frequency : frequency;
             var newPressureAmplitude = float.IsNaN(pressureAmplitude) ? old.PressureAmplitude : pressureAmplitude;
-            var newOne = new Source(newX, newY, newZ, newFrequency, newPressureAmplitude);
+            var newOne = new Source(newX, newY, newZ, newFrequency, newPressureAmplitude, old.InvokeAtGeneration);
             this = newOne;
         }
     }

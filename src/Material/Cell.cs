@@ -57,10 +57,10 @@ namespace EldaVan.Material
         }
 
         /// <summary>
-        /// This is static, so indices are shared by every cell and model in the process and are
-        /// handed out in the order names are first set. Entries are never removed.
+        /// This is static, so indices are shared by every cell in the process. Each XML load starts
+        /// it from the model's MaterialNames, and a name set later is added at the end.
         /// </summary>
-        private static Dictionary<string, int> MatTypes = new Dictionary<string, int>();
+        internal static Dictionary<string, int> MatTypes = new Dictionary<string, int>();
 
         public Cell(int x, int y, int z, string materialType)
         {

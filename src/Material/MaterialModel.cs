@@ -104,6 +104,8 @@ namespace EldaVan.Material
             _extent = GuessExtent(doc.Root);
 
             _materialNames = GetMaterialNames(doc.Root);
+            // Each load indexes its materials anew, as they stand in MaterialNames.
+            Cell.MatTypes = _materialNames.ToDictionary(name => name, name => Array.IndexOf(_materialNames, name));
             _cellCount = doc.Descendants("position").Count();
 
 
@@ -121,7 +123,7 @@ namespace EldaVan.Material
 
             int index = 0;
 
-            IEnumerable<XElement> xs = root.Elements("position");
+            IEnumerable<XElement> xs = root.Descendants("position");
             foreach (XElement xElement in xs)
             {
                 var cell = new Cell("default material");
@@ -139,8 +141,9 @@ namespace EldaVan.Material
                     var wavePos = (float)xElement.Element(coord) - _extent.FloatRanges[i].Min;
                     // The axis minimum was subtracted, so the offset is never negative, and adding
                     // 0.5 before truncating rounds to the nearest cell. An offset of 1.2 with a
-                    // step of 0.5 gives 2.9, which is cell 2.
-                    var pos = (int)(wavePos / _extent.GetStepSize(i) + 0.5f); //this rounds, so 0.95 -> 1
+                    // step of 0.5 gives 2.9, which is cell 2. An offset of 0 is cell 0, also on an
+                    // axis with a single value, whose step is 0/0.
+                    var pos = wavePos == 0 ? 0 : (int)(wavePos / _extent.GetStepSize(i) + 0.5f); //this rounds, so 0.95 -> 1
 
                     p[i] = pos;
                 }

@@ -10,15 +10,17 @@ namespace EldaVan.Tests
         public void ReaderDropsBadEntriesAndGoesOnAfterTheNextBlankLine()
         {
             var path = Path.GetTempFileName();
-            File.WriteAllText(path, string.Join("\n",
+            // Extra blank lines, before the first entry and between two, are skipped.
+            File.WriteAllText(path, string.Join("\n", "",
                 "99999999999 Number too large", "0.1 0.2 0.3 0.4 0.5 0.6 0.7 0.8", "",
                 "Header without a number", "1 Stray line", "0.1 0.2 0.3 0.4 0.5 0.6 0.7 0.8", "",
-                "2 Short line", "0.1 0.2 0.3 0.4 0.5", "0.9 0.9 0.9 0.9 0.9 0.9 0.9 0.9", "",
-                "3 Long line", "0.1 0.2 0.3 0.4 0.5 0.6 0.7 0.8 0.9"));
+                "2 Short line", "0.1 0.2 0.3 0.4 0.5", "0.9 0.9 0.9 0.9 0.9 0.9 0.9 0.9", "", "",
+                "3 Long line", "0.1 0.2 0.3 0.4 0.5 0.6 0.7 0.8 0.9", "", "",
+                "4 After two blank lines", "0.1"));
 
             var database = new AbsorptionDatabase(path).Database;
 
-            Assert.Equal(new[] {2, 3}, database.Select(entry => entry.Number));
+            Assert.Equal(new[] {2, 3, 4}, database.Select(entry => entry.Number));
             Assert.Equal(new[] {0.1f, 0.2f, 0.3f, 0.4f, 0.5f, 0f, 0f, 0f}, database[0].Coefficients);
             Assert.Equal(0.8f, database[1].Coefficients.Last());
         }

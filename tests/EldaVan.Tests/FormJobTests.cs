@@ -41,6 +41,20 @@ namespace EldaVan.Tests
                 Assert.Equal(new[] {12, 8, 6}, new[] {extent.X, extent.Y, extent.Z});
                 // The last slice along Z is 5, not the count 6.
                 Assert.Equal(5, form.Get<TrackBar>("trackBarSlice").Maximum);
+
+                // Positions below a wrapper, all at one z, with materials indexed anew after the
+                // room's.
+                var planar = System.IO.Path.GetTempFileName();
+                System.IO.File.WriteAllText(planar, "<model><walls>" +
+                    "<position><x>0</x><y>0</y><z>1</z></position>" +
+                    "<position><x>2</x><y>0</y><z>1</z><material>brick</material></position>" +
+                    "<position><x>2</x><y>1</y><z>1</z><material>wood</material></position>" +
+                    "</walls></model>");
+                form.ChooseFile("OpenFileDialogFileOk", planar);
+                var model = form.Field<Material.MaterialModel>("_materialModel");
+                Assert.Equal(new[] {"brick", "wood"}, model.MaterialNames);
+                Assert.Equal(new[] {"0 0 0 3", "1 0 0 1", "1 1 0 2"}, model.Cells.Select(c =>
+                    string.Join(" ", c.Position.X, c.Position.Y, c.Position.Z, c.MaterialByte)));
             }
         }
 
@@ -162,7 +176,10 @@ namespace EldaVan.Tests
 
                 // The wall is cell 8 of 12 along x.
                 Assert.True(Brightness(form.Pixel("pictureBox1", 8, 4, 12, 8)) < 30);
-                Assert.True(Brightness(form.Pixel("pictureBox1", 2, 4, 12, 8)) > 200);
+                var air = form.Pixel("pictureBox1", 2, 4, 12, 8);
+                Assert.True(Brightness(air) > 200);
+                // The hues run from red to orange.
+                Assert.True(air.R > air.B, air.ToString());
             }
         }
 
@@ -179,6 +196,10 @@ namespace EldaVan.Tests
 
                 Assert.Equal(0.02f, at60, 4);
                 Assert.Equal(10f, at80/at60, 3);
+
+                var later = new Source(8, 8, 8, 100, 0.02f, 5);
+                later.Mutate(pressureAmplitude: at80);
+                Assert.Equal(5, later.InvokeAtGeneration);
             }
         }
 

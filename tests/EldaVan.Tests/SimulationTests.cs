@@ -80,6 +80,15 @@ namespace EldaVan.Tests
         }
 
         [Fact]
+        public void SpaceThatRefusedItsArgumentsIsFinalizedQuietly()
+        {
+            // What a constructor that threw on its first argument check leaves to the finalizer,
+            // which calls Dispose.
+            var refused = (CSimulationSpace) System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(CSimulationSpace));
+            refused.Dispose();
+        }
+
+        [Fact]
         public void FieldStaysFiniteOverManySteps()
         {
             var p = Run(OpenCube(16), new Source(8, 8, 8, 100, 1f), 1000);
