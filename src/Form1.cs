@@ -54,7 +54,7 @@ namespace EldaVan
 
         private void Button2Click(object sender, EventArgs e)
         {
-            _openAbsorptionTextFileDialog = new OpenFileDialog
+            _openMaterialXMLFileDialog = new OpenFileDialog
                                                 {
                                                     InitialDirectory = Application.StartupPath,
                                                     CheckFileExists = true,
@@ -63,21 +63,19 @@ namespace EldaVan
                                                     Title = Resources.Form1_Button2Click_Open_XML_file_describing_FDTD_simulation_material_walls,
                                                     FileName = _lastFileName
                                                 };
-            // The XML dialog is kept in the same field the absorption loader uses, so each FileOk
-            // handler reads whichever dialog was opened last.
-            _openAbsorptionTextFileDialog.FileOk += OpenFileDialogFileOk;
-            _openAbsorptionTextFileDialog.ShowDialog();
+            _openMaterialXMLFileDialog.FileOk += OpenFileDialogFileOk;
+            _openMaterialXMLFileDialog.ShowDialog();
         }
 
         private void OpenFileDialogFileOk(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            if (_openAbsorptionTextFileDialog == null)
+            if (_openMaterialXMLFileDialog == null)
             {
                 return;
             }
-            textBox1.Text += _openAbsorptionTextFileDialog.FileName + Environment.NewLine;
+            textBox1.Text += _openMaterialXMLFileDialog.FileName + Environment.NewLine;
             // This is static, so it pre-fills the next XML dialog for every Form1 instance.
-            _lastFileName = _openAbsorptionTextFileDialog.FileName;
+            _lastFileName = _openMaterialXMLFileDialog.FileName;
             _materialModel = new MaterialModel();
             _materialModel.LoadAndProcess(_lastFileName);
 
@@ -251,10 +249,7 @@ namespace EldaVan
             }
 
             // take the time opportunity to clear text
-            if (textBox1 is TextBox)
-            {
-                (textBox1 as TextBox).Text = string.Empty;
-            }
+            textBox1.Text = string.Empty;
         }
 
         private void RadioButtonXCheckedChanged(object sender, EventArgs e)
@@ -363,7 +358,7 @@ namespace EldaVan
             {
                 column.DefaultCellStyle.WrapMode = DataGridViewTriState.True;
             }
-            (dataGridView1).AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
+            dataGridView1.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
         }
 
         private void ButtonReadMicsClick(object sender, EventArgs e)

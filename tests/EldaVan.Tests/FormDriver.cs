@@ -83,8 +83,9 @@ namespace EldaVan.Tests
         /// </summary>
         public static void ChooseFile(this Form1 form, string fileOkHandler, string path)
         {
-            typeof(Form1).GetField("_openAbsorptionTextFileDialog", Private)
-                .SetValue(null, new OpenFileDialog {FileName = path});
+            var dialogField = fileOkHandler == "OpenFileDialogFileOk"
+                ? "_openMaterialXMLFileDialog" : "_openAbsorptionTextFileDialog";
+            typeof(Form1).GetField(dialogField, Private).SetValue(null, new OpenFileDialog {FileName = path});
             typeof(Form1).GetMethod(fileOkHandler, Private)
                 .Invoke(form, new object[] {null, new System.ComponentModel.CancelEventArgs()});
         }
