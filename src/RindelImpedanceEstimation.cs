@@ -411,12 +411,9 @@ namespace EldaVan
                               AbsorberType.Resonator.ToString(), _absorberType.ToString()));
         }
 
-        /// <summary>
-        /// Despite its name, omega is a band.
-        /// </summary>
-        private static Single G(FrequencyBand omega, Single alphaS, Single acousticImpedance)
+        private static Single G(FrequencyBand band, Single alphaS, Single acousticImpedance)
         {
-            return ZfStar.Get(omega, acousticImpedance)*((2/alphaS) - 1);
+            return ZfStar.Get(band, acousticImpedance)*((2/alphaS) - 1);
         }
 
         /// <summary>
@@ -438,8 +435,7 @@ namespace EldaVan
                 Single termCSquared = termC*termC;
                 Single termAOverTermB = termA/termB;
                 Single termABminusTermCSquared = termAOverTermB - termCSquared;
-                Single termAbovementionedSquareRooted = (Single) Math.Sqrt(termABminusTermCSquared);
-                Single imaginaryTerm = termAbovementionedSquareRooted;
+                Single imaginaryTerm = (Single) Math.Sqrt(termABminusTermCSquared);
                 _imaginaryTerms[band] = imaginaryTerm;
             }
         }
