@@ -167,10 +167,10 @@ namespace EldaVan {
                     h = 0.0f;
                 }
 
-                float fractionalPart = GMath.Floor(h * 6f);
-                int integerPart = (int)fractionalPart;
+                float wholePart = GMath.Floor(h * 6f);
+                int integerPart = (int)wholePart;
 
-                float hueper = (h * 6f) - fractionalPart;
+                float hueper = (h * 6f) - wholePart;
 
                 float x = v * (1f - s);
                 float y = v * (1f - s * hueper);
@@ -289,10 +289,9 @@ namespace EldaVan {
                 if (dd >= 0 && w >= 0) {
                     var s = p[dd, w, h];
 
-                    var i = x;
                     // Averages a speed with its lower neighbour to centre it on the pressure cell.
                     // At index 0 the same cell is used twice, so no index goes to -1.
-                    byte xm1 = (byte)((i > 0) ? 1 : 0);
+                    byte xm1 = (byte)((x > 0) ? 1 : 0);
                     float vert0;
                     switch (sliceDimension) {
                         // Slice along x
@@ -308,8 +307,7 @@ namespace EldaVan {
                             vert0 = (horiz[dd, w, h] + horiz[dd - xm1, w, h]) / 2.0f;
                             break;
                     }
-                    i = y;
-                    byte ym1 = (byte)((i > 0) ? 1 : 0);
+                    byte ym1 = (byte)((y > 0) ? 1 : 0);
                     float horiz0;
                     switch (sliceDimension) {
                         // Slice along x
@@ -359,15 +357,15 @@ namespace EldaVan {
                     }
 
                     // Convert back to color
-                    byte ni;
-                    byte nii;
-                    byte niii;
-                    SetHSV(hu, saturation, brightness, out ni, out nii, out niii);
+                    byte red;
+                    byte green;
+                    byte blue;
+                    SetHSV(hu, saturation, brightness, out red, out green, out blue);
 
                     // Set destination
-                    dest[x, y, 0] = niii;
-                    dest[x, y, 1] = nii;
-                    dest[x, y, 2] = ni;
+                    dest[x, y, 0] = blue;
+                    dest[x, y, 1] = green;
+                    dest[x, y, 2] = red;
                     dest[x, y, 3] = 0xFF;
                 }
             }
