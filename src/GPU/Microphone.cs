@@ -16,11 +16,11 @@ namespace EldaVan.GPU
             InnerMicrophoneStruct = new MicrophoneStruct(x, y, z);
         }
 
-        public static MicrophoneStruct[] ProduceInnerMicrophonesArray(Microphone[] datas)
+        public static MicrophoneStruct[] ProduceInnerMicrophonesArray(Microphone[] microphones)
         {
             // Each struct is read out in order. A null entry throws, and an empty array gives an
             // empty result.
-            return datas.Select(microphoneData => microphoneData.InnerMicrophoneStruct).ToArray();
+            return microphones.Select(microphone => microphone.InnerMicrophoneStruct).ToArray();
         }
     }
 }

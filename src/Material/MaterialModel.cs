@@ -43,9 +43,9 @@ namespace EldaVan.Material
             {
                 IEnumerable<XElement> elements = docRoot.Descendants(s);
                 var selected = elements.Select(e => (float)e);
-                IEnumerable<float> distinc = selected.Distinct();
+                IEnumerable<float> distinct = selected.Distinct();
 
-                retVal[index++] = distinc.Count();
+                retVal[index++] = distinct.Count();
             }
 
             return new Extent(retVal);
