@@ -8,7 +8,7 @@ static class Toolbox
     /// </summary>
     public static int RoundUpDiv(int a, int b)
     {
-        return (int)GMath.Ceiling((float)a / (float)b);
+        return (int)GMath.Ceiling((float)a / b);
     }
 
     /// <summary>

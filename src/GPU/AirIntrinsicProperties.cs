@@ -79,7 +79,7 @@ namespace EldaVan.GPU
         internal void Setup(Single dx)
         {
             ////// Inspection properties
-            Impedance = 413.00632f;
+            Impedance = AirIntrinsicProperties.Impedance;
             R0 = AirIntrinsicProperties.R0;
             RK = AirIntrinsicProperties.Rk;
             C0 = AirIntrinsicProperties.C0;

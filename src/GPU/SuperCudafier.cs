@@ -19,9 +19,8 @@ namespace EldaVan.GPU {
             var trace = new StackTrace(1);
             StackFrame CallStack = trace.GetFrame(0);
 
-            String SerializedResultFileName = "complete";
-            SerializedResultFileName = string.Format("{0}.{1}.cdfy", CallStack.GetMethod().DeclaringType.FullName,
-                                                     CallStack.GetMethod().Name);
+            String SerializedResultFileName = string.Format("{0}.{1}.cdfy", CallStack.GetMethod().DeclaringType.FullName,
+                                                            CallStack.GetMethod().Name);
 
             // The module is translated and compiled again only when no cached file loads or its
             // checksums fail to verify.

@@ -23,7 +23,7 @@ namespace EldaVan.Material
         public Extent(int x, int y, int z)
         {
             KindE = new KindExtent {X = x, Y = y, Z = z};
-            _floatRanges = new Range[3];
+            _floatRanges = new Range[Three];
         }
 
         public Extent(int[] axes)
