@@ -80,13 +80,13 @@ namespace EldaVan.GPU
             _gpu.CopyToDevice(hostData, devData);
         }
 
-        private void UpdateToGPU(GridSettings[] _theGridSettingsArray, ref GridSettings[] _devTheGridSettingsArray)
+        private void UpdateToGPU(GridSettings[] hostData, ref GridSettings[] devData)
         {
-            if (!_gpu.IsOnGPU(_devTheGridSettingsArray))
+            if (!_gpu.IsOnGPU(devData))
             {
-                _devTheGridSettingsArray = _gpu.Allocate<GridSettings>(_theGridSettingsArray);
+                devData = _gpu.Allocate<GridSettings>(hostData);
             }
-            _gpu.CopyToDevice(_theGridSettingsArray, _devTheGridSettingsArray);
+            _gpu.CopyToDevice(hostData, devData);
         }
 
         /// <summary>
