@@ -80,15 +80,6 @@ namespace EldaVan.GPU
             _gpu.CopyToDevice(hostData, devData);
         }
 
-        private void UpdateToGPU(GridSettings[] hostData, ref GridSettings[] devData)
-        {
-            if (!_gpu.IsOnGPU(devData))
-            {
-                devData = _gpu.Allocate<GridSettings>(hostData);
-            }
-            _gpu.CopyToDevice(hostData, devData);
-        }
-
         /// <summary>
         /// Frees device memory even if Dispose was never called.
         /// </summary>
